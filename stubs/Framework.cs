@@ -37,9 +37,7 @@ namespace Microsoft.Xna.Framework
 
         public Vector4(float x, float y, float z, float w) { X = x; Y = y; Z = z; W = w; }
 
-        public static Vector4 operator +(Vector4 a, Vector4 b) { return new Vector4(a.X + b.X, a.Y + b.Y, a.Z + b.Z, a.W + b.W); }
-
-        public static Vector4 operator -(Vector4 a, Vector4 b) { return a + -1f * b; }
+        public static Vector4 operator -(Vector4 a, Vector4 b) { return new Vector4(a.X - b.X, a.Y - b.Y, a.Z - b.Z, a.W - b.W); }
 
         public static Vector4 operator *(float scale, Vector4 a) { return new Vector4(scale * a.X, scale * a.Y, scale * a.Z, scale * a.W); }
     }
