@@ -1,10 +1,8 @@
 using System;
 using System.IO;
-using CLNA = Microsoft.Xna.Framework.Content.Pipeline.Graphics;
+using XPG = Microsoft.Xna.Framework.Content.Pipeline.Graphics;
 using XP = Microsoft.Xna.Framework.Content.Pipeline;
-using XE = XEngine.Framework;
 using XEG = XEngine.Framework.Graphics;
-using CNP = Microsoft.Xna.Framework.Content.Pipeline;
 
 namespace XEngine.Pipeline
 {
@@ -13,7 +11,7 @@ namespace XEngine.Pipeline
     {
         private DirectoryInfo sourceDirectory;
 
-        public override XP.Processors.ModelContent Process(CNP.Graphics.NodeContent input, XP.ContentProcessorContext context)
+        public override XP.Processors.ModelContent Process(XPG.NodeContent input, XP.ContentProcessorContext context)
         {
             // Tangent frames must be added before base.Process, which builds vertex buffers from
             // the mesh's vertex channels. Without this step, the tangent and binormal channels
@@ -38,15 +36,15 @@ namespace XEngine.Pipeline
         /// Recurses through the whole node tree, because meshes can sit at any depth. Only
         /// MeshContent nodes get tangent frames.
         /// </summary>
-        private void CalculateTangentsAndBinormals(CLNA.NodeContent input)
+        private void CalculateTangentsAndBinormals(XPG.NodeContent input)
         {
-            var inputAsMesh = input as CLNA.MeshContent;
+            var inputAsMesh = input as XPG.MeshContent;
 
             if(inputAsMesh != null)
-                CLNA.MeshHelper.CalculateTangentFrames(inputAsMesh, CLNA.VertexChannelNames.TextureCoordinate(0),
-                                                       CLNA.VertexChannelNames.Tangent(0), CLNA.VertexChannelNames.Binormal(0));
+                XPG.MeshHelper.CalculateTangentFrames(inputAsMesh, XPG.VertexChannelNames.TextureCoordinate(0),
+                                                      XPG.VertexChannelNames.Tangent(0), XPG.VertexChannelNames.Binormal(0));
 
-            foreach(CLNA.NodeContent child in input.Children)
+            foreach(XPG.NodeContent child in input.Children)
                 CalculateTangentsAndBinormals(child);
         }
 
@@ -55,12 +53,12 @@ namespace XEngine.Pipeline
         /// Gives a PhongMaterial by default. It gives a NormalMapMaterial only when a sibling
         /// normal texture is found for a named diffuse texture.
         /// </summary>
-        private XEG.Materials.Material CreateMaterial(CLNA.MaterialContent materialContent, XP.ContentProcessorContext context)
+        private XEG.Materials.Material CreateMaterial(XPG.MaterialContent materialContent, XP.ContentProcessorContext context)
         {
             object materialAlpha;
-            XP.ExternalReference<CLNA.TextureContent> diffuseTextureExternalRefence;
+            XP.ExternalReference<XPG.TextureContent> diffuseTextureExternalRefence;
             FileInfo diffuseTextureInfo = null, normalTextureInfo = null;
-            XEG.Materials.PhongMaterial material = new XE.Graphics.Materials.PhongMaterial();
+            XEG.Materials.PhongMaterial material = new XEG.Materials.PhongMaterial();
             object specularColor;
             object specularPower;
 
@@ -91,11 +89,11 @@ namespace XEngine.Pipeline
             
             if(material is XEG.Materials.NormalMapMaterial)
             {
-                var normalTextureReference = new XP.ExternalReference<CLNA.TextureContent>(normalTextureInfo.FullName);
+                var normalTextureReference = new XP.ExternalReference<XPG.TextureContent>(normalTextureInfo.FullName);
 
                 // normalTextureInfo now points at the built asset's output file. From here on, the
                 // stored name comes from that file, not from the source file.
-                normalTextureInfo = new FileInfo(context.BuildAsset<CLNA.TextureContent, CLNA.TextureContent>(
+                normalTextureInfo = new FileInfo(context.BuildAsset<XPG.TextureContent, XPG.TextureContent>(
                                                    normalTextureReference, typeof(NormalMapProcessor).Name).Filename);
             }
 
