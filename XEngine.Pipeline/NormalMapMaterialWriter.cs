@@ -1,11 +1,7 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content.Pipeline;
 using Microsoft.Xna.Framework.Content.Pipeline.Serialization.Compiler;
-using XE = XEngine.Framework;
 using MG = Microsoft.Xna.Framework;
-using XF = XEngine.Framework;
-using XP = XEngine.Pipeline;
-using XFPI = XEngine.Framework.Pipeline;
 using XEG = XEngine.Framework.Graphics;
 
 namespace XEngine.Pipeline
