@@ -58,9 +58,7 @@ namespace Elleza.Xna.Animation.LED
 
 			// This is the centroid of the triangle. For example, vertices at (0,0,0), (3,0,0) and
 			// (0,3,0) give (1,1,0).
-			Vector3 rez = (v0 + v1 + v2) / 3;
-
-			return rez;
+			return (v0 + v1 + v2) / 3;
 		}
 	}
 
