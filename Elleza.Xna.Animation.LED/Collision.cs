@@ -205,9 +205,9 @@ namespace Elleza.Xna.Animation.LED
 			// IndexOutOfRangeException is thrown.
 			for (var i = 0; i < 4; i++)
 			{
-				fixed (byte* numPtr = Indices)
+				fixed (byte* pIndices = Indices)
 				{
-					numPtr[i] = indices[i];
+					pIndices[i] = indices[i];
 				}
 			}
 
