@@ -6,7 +6,7 @@ using XEG = XEngine.Framework.Graphics;
 
 namespace XEngine.Pipeline
 {
-    [XP.ContentProcessorAttribute(DisplayName = ("Model - XEngine"))]
+    [XP.ContentProcessorAttribute(DisplayName = "Model - XEngine")]
     public class ModelXProcessor : XP.Processors.ModelProcessor
     {
         private DirectoryInfo sourceDirectory;
